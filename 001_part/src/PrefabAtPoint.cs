@@ -3,6 +3,10 @@ using UnityEngine;
 [System.Serializable]
 public partial class PrefabAtPoint : MonoBehaviour
 {
+    public GameObject @object;
+    public float rate = 0.1f;
+    private float nextCopy = 0.0f;
+
     public virtual void Update() {
         // Fires at most once per rate seconds while held, because nextCopy is pushed ahead on each
         // placement.

@@ -3,6 +3,9 @@ using UnityEngine;
 [System.Serializable]
 public partial class RotateParticles1 : MonoBehaviour
 {
+    public float magicParticlesRotation;
+    public float mprSpeed;
+
     /// <summary>
     /// Defaults are set here so serialized values in the scene can still override them.
     /// </summary>
