@@ -281,11 +281,15 @@ public class TrackingTests : CardTest
 	[Fact]
 	public void NamesTableGivesChineseNamesAndSkipsLinesWithoutSlash()
 	{
-		RecordWithName r = Add<RecordWithName>(new GameObject("names"), x => x.m_textAsset = new TextAsset("tiger/老虎\nno slash\ndasheng/大圣"));
+		string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "names.txt"));
+		RecordWithName r = Add<RecordWithName>(new GameObject("names"), x => x.m_textAsset = new TextAsset(shipped));
 		Assert.Same(r, RecordWithName._instance);
-		Assert.Equal(("老虎", "大圣"), (r.GetChineseNameWithEnglishName("tiger"), r.GetChineseNameWithEnglishName("dasheng")));
-		Assert.Null(r.GetChineseNameWithEnglishName("no slash"));
+		Assert.Equal(("大圣", "桌面小猴", "古诗静夜思"), (r.GetChineseNameWithEnglishName("dasheng"),
+			r.GetChineseNameWithEnglishName("DeskMonkey"), r.GetChineseNameWithEnglishName("GuShi_JingYeSi")));
 		Assert.Null(r.GetChineseNameWithEnglishName("lion"));
+		r = Add<RecordWithName>(new GameObject("names"), x => x.m_textAsset = new TextAsset("no slash\ntiger/老虎"));
+		Assert.Equal("老虎", r.GetChineseNameWithEnglishName("tiger"));
+		Assert.Null(r.GetChineseNameWithEnglishName("no slash"));
 	}
 
 	[Fact]
