@@ -159,7 +159,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool isEnabled = true;
+		internal bool isEnabled = true;
 		internal bool awoken;
 		internal bool enableSent;
 
