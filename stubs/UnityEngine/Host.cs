@@ -61,6 +61,8 @@ namespace UnityEngine
 			PlayerPrefs.DeleteAll();
 			AndroidJavaObject.calls.Clear();
 			Gizmos.drawn.Clear();
+			Gizmos.matrix = Matrix4x4.identity;
+			Gizmos.color = Color.white;
 			Random.InitState(0);
 			Vuforia.CameraDevice.instance = null;
 			ScreenshotManager.saved.Clear();
