@@ -139,8 +139,8 @@ public class UiDeviceTests : EngineTest
 	{
 		BridgeObj bridge = Ui<BridgeObj>();
 		bridge.logText = Ui<Text>();
-		bridge.SendMessage("GetVoiceStr", "ni hao");
-		bridge.SendMessage("GetVoiceStr", "zai jian");
+		bridge.gameObject.SendMessage("GetVoiceStr", "ni hao");
+		bridge.gameObject.SendMessage("GetVoiceStr", "zai jian");
 		Assert.Equal("ni hao\nzai jian\n", bridge.logText.text);
 	}
 
@@ -299,7 +299,7 @@ public class UiDeviceTests : EngineTest
 	[InlineData("6sp", Mode.MODE_OPTIMIZE_QUALITY, Mode.MODE_OPTIMIZE_QUALITY)]
 	public void IOSBridgeRestartsTheCameraInTheModelsMode(string model, Mode before, Mode after)
 	{
-		Ui<iOSMobileType>("Xcode").SendMessage("GetMobileFromXcode", model);
+		Ui<iOSMobileType>("Xcode").gameObject.SendMessage("GetMobileFromXcode", model);
 		CameraDevice.Instance.SelectVideoMode(before);
 		Ui<VuforiaBehaviour>("ARCamera");
 		Ui<iOSBridge>("iOSBridge");

@@ -85,11 +85,6 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-
-		public Transform transform
-		{
-			get { return collider.transform; }
-		}
 	}
 
 	public static class Physics

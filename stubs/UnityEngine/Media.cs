@@ -141,8 +141,7 @@ namespace UnityEngine
 	public enum TextureFormat
 	{
 		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5
+		RGBA32 = 4
 	}
 
 	public enum TextureWrapMode
@@ -154,8 +153,7 @@ namespace UnityEngine
 	public enum FilterMode
 	{
 		Point,
-		Bilinear,
-		Trilinear
+		Bilinear
 	}
 
 	public class Texture2D : Object
