@@ -56,6 +56,15 @@ public class SoundTests : CardTest
 		Assert.Null(Clip(1));
 		sm.ReplayMusicByChannel(1);
 		Assert.Equal("b", Clip(1));
+		Host.Run(0.5f);
+		sm.PauseMusicByChannel(2);
+		Host.Run(0.2f);
+		Assert.Null(Clip(2));
+		sm.ReplayMusicByChannel(2);
+		Host.Run(0.4f);
+		Assert.Equal("a", Clip(2));
+		Host.Run(0.2f);
+		Assert.Null(Clip(2));
 	}
 
 	[Fact]

@@ -110,6 +110,7 @@ namespace UnityEngine
 	{
 		bool playing;
 		double startedAt;
+		double? pausedAfter;
 
 		public AudioClip clip;
 		public bool loop;
@@ -121,19 +122,24 @@ namespace UnityEngine
 			get { return playing && clip != null && (loop || Host.now - startedAt < clip.length - 1e-6); }
 		}
 
+		// A paused source goes on from where it was paused; a stopped one starts over.
 		public void Play()
 		{
 			playing = true;
-			startedAt = Host.now;
+			startedAt = Host.now - (pausedAfter ?? 0);
+			pausedAfter = null;
 		}
 
 		public void Stop()
 		{
 			playing = false;
+			pausedAfter = null;
 		}
 
 		public void Pause()
 		{
+			if (isPlaying)
+				pausedAfter = Host.now - startedAt;
 			playing = false;
 		}
 	}
