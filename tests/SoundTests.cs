@@ -33,6 +33,20 @@ public class SoundTests : CardTest
 	}
 
 	[Fact]
+	public void BackgroundSoundWakingBeforeTheScenesSoundManagerStillPlays()
+	{
+		Sound("BackgroundMusic");
+		GameObject scene = new GameObject("scene");
+		scene.SetActive(false);
+		scene.AddComponent<BackgroundSound>();
+		SoundManager sm = scene.AddComponent<SoundManager>();
+		scene.SetActive(true);
+		Assert.Equal(("BackgroundMusic", 4), (Clip(1), scene.GetComponentsInChildren<AudioSource>().Length));
+		Application.LoadLevel("AR");
+		Assert.Same(sm, SoundManager.instance);
+	}
+
+	[Fact]
 	public void SoundManagerIgnoresBusyChannelsKeepsVolumeStopsPausesAndReplays()
 	{
 		AudioClip a = Sound("a"), b = Sound("b");

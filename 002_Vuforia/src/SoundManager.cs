@@ -11,7 +11,7 @@ public class SoundManager : MonoBehaviour
 	private SoundManager(){}
 	void Awake()
 	{
-		if(_instance == null)
+		if(_instance == null || _instance == this)
 		{   
 			_instance = this;
 			DontDestroyOnLoad(this);
@@ -25,10 +25,10 @@ public class SoundManager : MonoBehaviour
 		if (sources == null)
 		{
 			sources = new AudioSource[4];
-		}
-		for (int i = 0; i < sources.Length; i++) 
-		{
-			sources [i] = (AudioSource)gameObject.AddComponent(typeof(AudioSource));  
+			for (int i = 0; i < sources.Length; i++) 
+			{
+				sources [i] = (AudioSource)gameObject.AddComponent(typeof(AudioSource));  
+			}
 		}
 	}
 
@@ -37,10 +37,12 @@ public class SoundManager : MonoBehaviour
 		get
 		{
 			// Falls back to an instance in the scene, then creates one; the created one's Awake
-			// builds the sources.
+			// builds the sources. A scene instance whose Awake has not run yet builds them here.
 			if(_instance == null)
 			{   
 				_instance = GameObject.FindObjectOfType<SoundManager>();
+				if (_instance != null && _instance.sources == null)
+					_instance.Awake();
 			}
 			if (_instance == null)
 			{    
