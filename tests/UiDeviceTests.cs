@@ -237,6 +237,9 @@ public class UiDeviceTests : EngineTest
 		Assert.Equal((false, true), (ui.activeSelf, mark.activeSelf));
 		Host.Run(1.9f);
 		Assert.Equal((false, true, 0), (ui.activeSelf, mark.activeSelf, ScreenshotManager.saved.Count));
+		for (int i = 0; i < 30 && ScreenshotManager.saved.Count == 0; i++)
+			Host.Step();
+		Assert.Equal((false, true), (ui.activeSelf, mark.activeSelf));
 		Host.Run(0.2f);
 		Assert.Equal((true, false), (ui.activeSelf, mark.activeSelf));
 		Host.Run(1f);

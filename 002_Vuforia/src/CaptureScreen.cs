@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class CaptureScreen : MonoBehaviour {
 	//时间设置
@@ -12,6 +13,7 @@ public class CaptureScreen : MonoBehaviour {
 
 	private string _cptrAddr;
 	bool captured = false;
+	bool saving = false;
 
 	void Awake(){
 		time = 0;
@@ -23,8 +25,8 @@ public class CaptureScreen : MonoBehaviour {
 		hideUI.SetActive (false);
 		markUI.SetActive (true);
 
-		// Update counts this down. At zero the UI is restored and Save runs once, because captured
-		// is then cleared.
+		// Update counts this down. At zero Save runs once, because captured is then cleared; the UI
+		// is restored once the picture is saved.
 		time = timeWait;
 		panelShowed = false;
 
@@ -33,19 +35,27 @@ public class CaptureScreen : MonoBehaviour {
 
 	void Update(){
 		if (time <= 0) {
-			hideUI.SetActive (true);
-			markUI.SetActive (false);
+			if (!captured && !saving) {
+				hideUI.SetActive (true);
+				markUI.SetActive (false);
+			}
 
 			if (!panelShowed){
 				panelShowed = true;
 			}
 
 			if (captured) {
-				StartCoroutine (ScreenshotManager.Save ("EvtaTo", "EvtaTo", true));
+				StartCoroutine (SaveScreen ());
 				captured = false;
 			}
 		} else {
 			time -= Time.deltaTime;
 		}
+	}
+
+	IEnumerator SaveScreen(){
+		saving = true;
+		yield return StartCoroutine (ScreenshotManager.Save ("EvtaTo", "EvtaTo", true));
+		saving = false;
 	}
 }
