@@ -147,9 +147,11 @@ public class TrackingTests : CardTest
 		}
 		Assert.Empty(AndroidJavaObject.calls);
 		Assert.Empty(card.GetComponentInChildren<Animator>().triggers);
+		target.SetStatus(S.NOT_FOUND);
 		v.TransformCafToMp3NoticeToiPhone();
 		target.SetStatus(S.TRACKED);
 		Host.Run(1.1f);
+		target.SetStatus(S.EXTENDED_TRACKED);
 		Assert.Equal("ColoringCard/paradise_01", Clip(3));
 		target.SetStatus(S.NOT_FOUND);
 		Assert.Equal(("", "paradise_01", false, null), (ShareObject.trackingName, ShareObject.trackingLastName, ShareObject.isTracking, Clip(3)));
@@ -203,6 +205,8 @@ public class TrackingTests : CardTest
 			Assert.Equal((Clips[i], (desk ? "DeskPartical" : "action") + (i + 1)), (Playing(monkey), On(monkey)));
 			Assert.Equal(("Dub/track" + i, "Effect/E" + i, true), (Clip(2), Clip(3), Ch(3).loop));
 		}
+		t.SetStatus(S.EXTENDED_TRACKED);
+		Assert.Equal(((desk ? "DeskPartical" : "action") + 2, "Dub/track1"), (On(monkey), Clip(2)));
 		Host.Run(1.1f);
 		Assert.Equal(("idle", null), (Playing(monkey), Playing(other)));
 		ctl.StopAnimationButton();

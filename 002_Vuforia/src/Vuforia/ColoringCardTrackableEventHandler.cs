@@ -42,14 +42,19 @@ namespace Vuforia
             TrackableBehaviour.Status previousStatus,
             TrackableBehaviour.Status newStatus)
         {
-            // These three statuses count as found. Every other status runs the lost path.
+            // These three statuses count as found; a change among them keeps the card found. Every
+            // other status runs the lost path for a found card, or on the tracker's first report.
+            bool wasFound = previousStatus == TrackableBehaviour.Status.DETECTED ||
+                previousStatus == TrackableBehaviour.Status.TRACKED ||
+                previousStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
             if (newStatus == TrackableBehaviour.Status.DETECTED ||
                 newStatus == TrackableBehaviour.Status.TRACKED ||
                 newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
             {
-                OnTrackingFound();
+                if (!wasFound)
+                    OnTrackingFound();
             }
-            else
+            else if (wasFound || previousStatus == TrackableBehaviour.Status.UNKNOWN)
             {
                 OnTrackingLost();
             }

@@ -58,14 +58,19 @@ namespace Vuforia
 			TrackableBehaviour.Status previousStatus,
 			TrackableBehaviour.Status newStatus)
 		{
-			// Only these three statuses count as found. Every other status is handled as lost.
+			// Only these three statuses count as found; a change among them keeps the card found.
+			// Every other status is handled as lost for a found card, or on the tracker's first report.
+			bool wasFound = previousStatus == TrackableBehaviour.Status.DETECTED ||
+			    previousStatus == TrackableBehaviour.Status.TRACKED ||
+			    previousStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
 			if (newStatus == TrackableBehaviour.Status.DETECTED ||
 			    newStatus == TrackableBehaviour.Status.TRACKED ||
 			    newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
 			{
-				OnTrackingFound();
+				if (!wasFound)
+					OnTrackingFound();
 			}
-			else
+			else if (wasFound || previousStatus == TrackableBehaviour.Status.UNKNOWN)
 			{
 				OnTrackingLost();
 			}
@@ -326,13 +331,17 @@ namespace Vuforia
 			TrackableBehaviour.Status previousStatus,
 			TrackableBehaviour.Status newStatus)
 		{
+			bool wasFound = previousStatus == TrackableBehaviour.Status.DETECTED ||
+			    previousStatus == TrackableBehaviour.Status.TRACKED ||
+			    previousStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
 			if (newStatus == TrackableBehaviour.Status.DETECTED ||
 			    newStatus == TrackableBehaviour.Status.TRACKED ||
 			    newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
 			{
-				OnTrackingFound();
+				if (!wasFound)
+					OnTrackingFound();
 			}
-			else
+			else if (wasFound || previousStatus == TrackableBehaviour.Status.UNKNOWN)
 			{
 				OnTrackingLost();
 			}
