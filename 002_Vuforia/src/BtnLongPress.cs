@@ -71,12 +71,13 @@ public class BtnLongPress : MonoBehaviour, IPointerDownHandler,IEventSystemHandl
 	public void OnPointerUp(PointerEventData eventData)
 	{
 		// A release within about the first second (counter still 60 or 59) delays the stop by one
-		// second, so a very short tap still produces a recording of at least that length.
+		// second, so a very short tap still produces a recording of at least that length. At zero
+		// the countdown has already stopped it.
 		if(numberOfTime>=59)
 		{
 			Invoke("StopRecordStation",1);
 		}
-		else
+		else if(numberOfTime>0)
 		{
 			StopRecordStation();
 		}

@@ -66,11 +66,11 @@ public class FingerBridge : MonoBehaviour {
 				if(mg.GetComponent<MyChangeModelManger>()!=null){
 					MyChangeModelManger matchController = mg.GetComponent<MyChangeModelManger>();
 					// Negated so a rightward drag rotates the other way: a delta of 2 gives -20.
-					matchController.FingerRotate(-dg.DeltaMove.x * pinchFactor);
+					matchController.FingerRotate(-dg.DeltaMove.x * dragFactor);
 				}else{
 					//生成这个gameObject的实例
 					MyChangeModelManger matchController = mg.AddComponent<MyChangeModelManger>();
-					matchController.FingerRotate(-dg.DeltaMove.x * pinchFactor);
+					matchController.FingerRotate(-dg.DeltaMove.x * dragFactor);
 					Destroy(matchController);
 				}
 			}

@@ -29,6 +29,7 @@ public class MadeVioceControl : MonoBehaviour {
 
 	//扫描不同名片时隐藏
 	public void HideVoiceText(){
+		CancelInvoke ("hideText");
 		VoiceText.gameObject.SetActive(false);
 		btnVoice.interactable =false;
 		isHiden=true;
